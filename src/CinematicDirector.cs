@@ -85,12 +85,13 @@ public class CinematicDirector : MonoBehaviour
 
         yield return new WaitUntil(playerStart.IsAiming);
         StopCoroutine(loopingIntro);
-        StartCoroutine(SwitchToInstruction());
+        Coroutine instruction = StartCoroutine(SwitchToInstruction());
 
         zoomOut.StartZoom();
 
         yield return new WaitUntil(() => { bool a = true; return firstShot == a; });
         SatMessage.OnMessageHit -= FirstShotEvent;
+        StopCoroutine(instruction);
 
         controlText.CrossFadeAlpha(0, 1.5f, false);
 
