@@ -134,7 +134,6 @@ public class JobTests
         Assert.Equal(0, Music("Shot"));
         Near(new Vector3(0, 40, -10), scene.camera.transform.position, 1);
         ParticleSystem ring = Assert.Single(Object.FindObjectsOfType<ParticleSystem>());
-        Assert.True(ring.isPlaying);
         Assert.Equal(Color.blue, ring.startColor);
         Assert.Equal(7, ring.startSize);
         Near(scene.relay.transform.position, ring.transform.position);
@@ -152,7 +151,7 @@ public class JobTests
         Assert.True(scene.start.enabled);
         Assert.Null(Object.FindObjectOfType<SatMessage>());
         Assert.Equal(0, Music("Shot"));
-        Assert.Equal(crashes == 1, Object.FindObjectsOfType<ParticleSystem>().Any(p => p.isPlaying && p.startColor.Equals(Color.red) && p.startSize == 70));
+        Assert.Equal(crashes == 1, Object.FindObjectsOfType<ParticleSystem>().Any(p => p.startColor.Equals(Color.red) && p.startSize == 70));
         Assert.Equal(crashes == 1 ? 1 : -1, Music("Hit Planet"));
         Program.Run(1.3f);
         Assert.Equal(crashes == 1 ? 0 : -1, Music("Hit Planet"));

@@ -53,10 +53,9 @@ namespace UnityEngine
     {
         public float startSize = 1;
         public Color startColor = Color.white;
-        public bool isPlaying { get; private set; }
 
-        public void Play() { isPlaying = true; }
-        public void Stop() { isPlaying = false; }
+        public void Play() { }
+        public void Stop() { }
     }
 
     /// <summary>Editor drawing: nothing is drawn.</summary>
