@@ -32,7 +32,7 @@ public class GameScene
         scene.music = controller.GetComponent<StudioEventEmitter>();
 
         var space = new GameObject("Space").transform;
-        scene.redPlanet = Body("Red Planet", new Vector3(30, 0), 10, space, typeof(IdleRotator));
+        scene.redPlanet = Body("Red Planet", new Vector3(30, 0), 10, null, typeof(IdleRotator));
         Transform grayPlanet = Body("Gray Planet", new Vector3(-40, -30), 8, space, typeof(IdleRotator));
         Transform earth = Body("Earth", new Vector3(150, 40), 1, space, typeof(MessageCollisionDetector));
         earth.gameObject.layer = LayerMask.NameToLayer("Ignore Raycast");

@@ -28,7 +28,7 @@ public class MessageCollisionDetector : MonoBehaviour
                 if (hit.collider == InnerSphere)
                 {
                     var dist = (hit.point - other.gameObject.transform.position).magnitude;
-                    if (dist / message.moveSpeed > message.lifetime)
+                    if (dist / magnitude.magnitude <= message.lifetime)
                     {
                         if (OnMessageOnTrack != null)
                         {

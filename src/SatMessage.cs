@@ -128,7 +128,7 @@ public class SatMessage : MonoBehaviour
             circleParticle.transform.position = col.gameObject.transform.position;
             circleParticle.startSize = 7 * col.gameObject.transform.localScale.x;
             circleParticle.startColor = Color.red;
-            if (col.transform.parent.tag == "probe")
+            if (col.transform.parent != null && col.transform.parent.tag == "probe")
             {
                 circleParticle.startColor = Color.blue;
             }

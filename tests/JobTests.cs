@@ -146,7 +146,11 @@ public class JobTests
     public void BlockLifetimeAndRightClickEachCountThemselvesAndHandTheMessageBack(string gesture, int crashes, int misses)
     {
         GameScene scene = Game();
+        System.IO.TextWriter stderr = System.Console.Error, errors = new System.IO.StringWriter();
+        System.Console.SetError(errors);
         Program.Play(gesture);
+        System.Console.SetError(stderr);
+        Assert.Empty(errors.ToString());
         Assert.Equal((0, crashes, misses), (GameController.satellites, GameController.crashes, GameController.misses));
         Assert.True(scene.start.enabled);
         Assert.Null(Object.FindObjectOfType<SatMessage>());
@@ -177,12 +181,14 @@ public class JobTests
         Near(new Vector3(150, 40, -10), scene.camera.transform.position, 0.1f);
     }
 
-    [Fact]
-    public void MessageCrossingEarthsTriggerOffCourseStartsNoEnding()
+    [Theory]
+    [InlineData("150,58")]
+    [InlineData("70,40")]
+    public void MessageCrossingEarthsTriggerOffCourseOrTooSlowStartsNoEnding(string gesture)
     {
         Game();
         Program.Play("0,40");
-        Program.Play("150,58");
+        Program.Play(gesture);
         Assert.Equal(-1, Music("EndGame"));
         Assert.Equal(1, GameController.misses);
     }
