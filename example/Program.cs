@@ -87,7 +87,8 @@ public static class Program
             Host.Frame();
             return;
         }
-        Vector3 from = Object.FindObjectsOfType<MessageSender>().First(s => s.enabled).transform.position;
+        MessageSender sender = Object.FindObjectsOfType<MessageSender>().First(s => s.enabled);
+        Vector3 from = sender.transform.position;
         bool shoots = TryTarget(gesture, out Vector3 target, out bool abort);
         if (!shoots)
         {
@@ -99,6 +100,8 @@ public static class Program
             Point(from + (target - from) * (i / 30f));
             Host.Frame();
         }
+        LineRenderer line = sender.GetComponent<LineRenderer>();
+        Console.WriteLine($"{sender.gameObject.name} aims: line from {line.GetPosition(0)} to {line.GetPosition(1)}");
         if (shoots)
         {
             Point(target);
