@@ -89,7 +89,7 @@ public class CinematicDirector : MonoBehaviour
 
         zoomOut.StartZoom();
 
-        yield return new WaitUntil(() => { bool a = true; return firstShot == a; });
+        yield return new WaitUntil(() => firstShot);
         SatMessage.OnMessageHit -= FirstShotEvent;
         StopCoroutine(instruction);
 
