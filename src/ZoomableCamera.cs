@@ -154,7 +154,6 @@ public class ZoomableCamera : MonoBehaviour {
 
     private void updateZoomByOrthSize()
     {
-        var diff = Mathf.Abs(controlledCamera.orthographicSize - targetZoom);
         controlledCamera.orthographicSize = targetZoom;
     }
 
