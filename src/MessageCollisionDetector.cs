@@ -22,13 +22,13 @@ public class MessageCollisionDetector : MonoBehaviour
         if (other.gameObject.GetComponent<SatMessage>() != null)
         {
             var message = other.gameObject.GetComponent<SatMessage>();
-            var magnitude = message.GetCurrentVelocity();
-            if (Physics.Raycast(other.gameObject.transform.position, magnitude.normalized, out RaycastHit hit, float.MaxValue))
+            var velocity = message.GetCurrentVelocity();
+            if (Physics.Raycast(other.gameObject.transform.position, velocity.normalized, out RaycastHit hit, float.MaxValue))
             {
                 if (hit.collider == InnerSphere)
                 {
                     var dist = (hit.point - other.gameObject.transform.position).magnitude;
-                    if (dist / magnitude.magnitude <= message.lifetime)
+                    if (dist / velocity.magnitude <= message.lifetime)
                     {
                         if (OnMessageOnTrack != null)
                         {
