@@ -81,14 +81,13 @@ public class SatMessage : MonoBehaviour
 
         if (other.transform.parent != null && other.transform.parent.GetComponent<MessageSender>() != null)
         {
-            GameObject par = other.gameObject;
             sender.GetComponentInChildren<SphereCollider>().enabled = true;
-            par.transform.parent.GetComponent<MessageSender>().enabled = true;
-            Camera.main.GetComponent<ZoomableCamera>().SetTarget(par.transform.parent.gameObject);
+            other.transform.parent.GetComponent<MessageSender>().enabled = true;
+            Camera.main.GetComponent<ZoomableCamera>().SetTarget(other.transform.parent.gameObject);
             
             if (SatMessage.OnMessageHit != null)
             {
-                SatMessage.OnMessageHit.Invoke(par.transform,true);
+                SatMessage.OnMessageHit.Invoke(other.transform,true);
             }
             GameController.satellites++;
             moving = false;
