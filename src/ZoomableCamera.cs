@@ -131,7 +131,7 @@ public class ZoomableCamera : MonoBehaviour {
 					{
 						StartCoroutine(warmup());
 					}
-					Vector2 aimOffset = (currentTarget.GetComponent<MessageSender>().GetAimPoint()) * currentScaleOffset;
+					Vector2 aimOffset = aimPoint * currentScaleOffset;
 					// Each axis is clamped on its own.
 					aimOffset.Set(Mathf.Clamp(aimOffset.x, -horizontalClamp, horizontalClamp), Mathf.Clamp(aimOffset.y, -verticalClamp, verticalClamp));
 					target += aimOffset;
