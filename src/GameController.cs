@@ -52,10 +52,10 @@ public class GameController : MonoBehaviour
         ZoomableCamera.music.SetParameter("Shot", 0);
     }
 
-    static float t = 1;
-    public static void Crash(float _t)
+    static float crashDuration = 1;
+    public static void Crash(float _crashDuration)
     {
-        t = _t;
+        crashDuration = _crashDuration;
         // Needs Start to have run first, since ME is only set there.
         ME.StartCoroutine(CrashCoroutine());
     }
@@ -64,7 +64,7 @@ public class GameController : MonoBehaviour
         Debug.Log("crashing");
         crashes++;
         ZoomableCamera.music.SetParameter("Hit Planet", 1);
-        yield return new WaitForSeconds(t);
+        yield return new WaitForSeconds(crashDuration);
         ZoomableCamera.music.SetParameter("Hit Planet", 0);
         Debug.Log("finished crashing");
     }
